@@ -1,0 +1,49 @@
+using RtUICtrlLib;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.MyTool;
+
+namespace Dragon
+{
+    /// <summary>
+    /// Interaction logic for TrafficUsagePage.xaml
+    /// </summary>
+    public partial class TrafficUsagePage : UserControl
+    {
+        /// <summary>
+        /// Shows a new BwUsagePage at once so the page opens with content. The transition name is
+        /// parsed ignoring case.
+        /// </summary>
+        public TrafficUsagePage()
+        {
+            InitializeComponent();
+
+            pageTransitionCtrl.TransitionType = (PageTransitionType)Enum.Parse(typeof(PageTransitionType),
+                            "SlideAndFade", true);
+            BwUsagePage bwPage = new BwUsagePage();
+            pageTransitionCtrl.ShowPage(bwPage);
+        }
+        private void bnTrafficUpload_Click(object sender, RoutedEventArgs e)
+        {
+  
+
+        }
+
+        private void bnTrafficDownload_Click(object sender, RoutedEventArgs e)
+        {
+            
+        }
+
+        /// <summary>
+        /// Builds a fresh BwUsagePage on every click rather than reusing one.
+        /// </summary>
+        private void bnImmediate_Click(object sender, RoutedEventArgs e)
+        {
+            pageTransitionCtrl.TransitionType = (PageTransitionType)Enum.Parse(typeof(PageTransitionType),
+                    "SlideAndFade", true);
+            BwUsagePage bwPage = new BwUsagePage();
+            pageTransitionCtrl.ShowPage(bwPage);
+        }
+    }
+}
