@@ -63,7 +63,7 @@ namespace Dragon
 
         private SystemInfo systemInfo = null;
 
-        private InfoPage infoPage = null;
+        private SysInfoPage infoPage = null;
         private SettingPage settingPage = null;
         private MainPage mainPage = null;
         private BlankPage blankPage = null;
@@ -593,7 +593,7 @@ namespace Dragon
 
             if (infoPage == null)
             {
-                infoPage = new InfoPage(systemInfo);
+                infoPage = new SysInfoPage(systemInfo);
             }
 
             if (settingPage == null)

@@ -1,17 +1,9 @@
-using NETWORKLIST;
 using System;
 using System.Text;
 using System.Management;
 using System.Net.NetworkInformation;
-using System.MyTool;
 using System.IO;
 using System.Runtime.InteropServices;
-using Windows.Devices.WiFi;
-using Windows.Devices.WiFi.Services;
-using Windows.Devices.WiFi.Internal;
-using Windows.Security.Credentials;
-using Windows.Devices.Enumeration;
-using WiFiInformation;
 
 namespace Dragon
 {
@@ -22,6 +14,18 @@ namespace Dragon
     /// </summary>
     public class SystemInfo
     {
+        /// <summary>
+        /// The adapter types the driver reports.
+        /// </summary>
+        public enum NICType
+        {
+            NONE = -1,
+            LAN_DISCRETE = 0,
+            LAN_INTEGRATED = 1,
+            WIRELESS_LAN = 2,
+            WIRELESS_LAN_DUAL_BAND = 3
+        }
+
         #region "API import"
         [DllImport("\\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_GetAvailableBW(ref int nMaxDN, ref int nMaxUP);
@@ -108,7 +112,6 @@ namespace Dragon
         /// </summary>
         private int _nAdapterCount = 0;
         private WifiStation wifiStationCtrl = null;
-        private WifiMobileHotspot wifiMobileHotspotCtrl = null;
         private System.Timers.Timer SystemInfoTimer = new System.Timers.Timer();
         private delegate void SimpleDelegate();
         private int[] AdapterBindingTable = new int[MAXADAPTER];
@@ -122,12 +125,6 @@ namespace Dragon
         {
             get { return wifiStationCtrl; }
             set { wifiStationCtrl = value; }
-        }
-
-        public WifiMobileHotspot WifiMobileHotspotCtrl 
-        {
-            get { return wifiMobileHotspotCtrl; }
-            set { wifiMobileHotspotCtrl = value; }
         }
 
         public ListAllProcess GetListAllProcess()

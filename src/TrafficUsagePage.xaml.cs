@@ -2,7 +2,6 @@ using RtUICtrlLib;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.MyTool;
 
 namespace Dragon
 {
@@ -26,8 +25,8 @@ namespace Dragon
         }
         private void bnTrafficUpload_Click(object sender, RoutedEventArgs e)
         {
-  
-
+            UpTop5Page upTop5Page = new UpTop5Page();
+            pageTransitionCtrl.ShowPage(upTop5Page);
         }
 
         private void bnTrafficDownload_Click(object sender, RoutedEventArgs e)
