@@ -3,6 +3,10 @@ using Xunit;
 
 namespace Dragon.Tests
 {
+    /// <summary>
+    /// The program reaches ListAllProcess through SystemInfo, which reads the lists when it is
+    /// created and saves the user's lists in DragonClose; the tests go the same way.
+    /// </summary>
     public class ListAllProcessTests : TempFolder
     {
         public ListAllProcessTests()
@@ -31,25 +35,25 @@ namespace Dragon.Tests
         [InlineData("", false, ModeType.ERR_TYPE)]
         public void ProcessNameIsPutIntoItsGroup(string processName, bool isRecheck, ModeType expected)
         {
-            ListAllProcess listAllProcess = new ListAllProcess();
+            SystemInfo systemInfo = new SystemInfo();
 
-            Assert.Equal(expected, listAllProcess.CheckModeType(processName, isRecheck));
+            Assert.Equal(expected, systemInfo.CheckModeType(processName, isRecheck));
         }
 
         [Fact]
-        public void UserListsAreSavedAndReadBack()
+        public void UserListsAreSavedAtCloseAndReadBack()
         {
-            ListAllProcess listAllProcess = new ListAllProcess();
+            SystemInfo systemInfo = new SystemInfo();
             File.Delete("UsrSel.DAT");
+            ListAllProcess listAllProcess = systemInfo.GetListAllProcess();
             Assert.True(listAllProcess.AddUsrDefProcess("added.exe"));
             Assert.False(listAllProcess.AddUsrDefProcess("ADDED.exe"));
             listAllProcess.RemoveUsrDefProcess("MINE.exe");
 
-            listAllProcess.Save2UsrDefDataBase();
-            listAllProcess.Save2UsrGameFile();
-            ListAllProcess readBack = new ListAllProcess();
+            systemInfo.DragonClose();
+            SystemInfo readBack = new SystemInfo();
 
-            Assert.Equal(1, readBack.GetUsrDefListCount());
+            Assert.Equal(1, readBack.GetListAllProcess().GetUsrDefListCount());
             Assert.Equal(ModeType.USERDEF_TYPE, readBack.CheckModeType("added.exe", false));
             Assert.Equal(ModeType.BROWSER_TYPE, readBack.CheckModeType("mine.exe", false));
             Assert.Equal(ModeType.USRSTREAM_TYPE, readBack.CheckModeType("chosen.exe", false));
@@ -58,16 +62,15 @@ namespace Dragon.Tests
         [Fact]
         public void ResetEmptiesBothUserLists()
         {
-            ListAllProcess listAllProcess = new ListAllProcess();
+            SystemInfo systemInfo = new SystemInfo();
 
-            listAllProcess.Reset2Default();
-            Assert.Equal(0, listAllProcess.GetUsrDefListCount());
-            Assert.Equal(ModeType.GAME_TYPE, listAllProcess.CheckModeType("chosen.exe", false));
+            systemInfo.Reset2Default();
+            Assert.True(systemInfo.IsUsrDefListEmpty());
+            Assert.Equal(ModeType.GAME_TYPE, systemInfo.CheckModeType("chosen.exe", false));
 
-            listAllProcess.Save2UsrDefDataBase();
-            listAllProcess.Save2UsrGameFile();
-            ListAllProcess readBack = new ListAllProcess();
-            Assert.Equal(ModeType.BROWSER_TYPE, readBack.CheckModeType("mine.exe", false));
+            systemInfo.DragonClose();
+            SystemInfo readBack = new SystemInfo();
+            Assert.True(readBack.IsUsrDefListEmpty());
             Assert.Equal(ModeType.GAME_TYPE, readBack.CheckModeType("chosen.exe", false));
         }
     }
