@@ -14,8 +14,8 @@ namespace Dragon
         private ListNetworkProcess listNetworkProcess;
         private SystemInfo systemInfo;
         /// <summary>
-        /// ListNetworkProcess switches the mode to USR_SEL_ADVANCED by itself once the user changes
-        /// a row, so the mode choice is brought up to date every 500 ms.
+        /// ListNetworkProcess switches the mode to USR_SEL_ADVANCED by itself once the user blocks
+        /// or frees a row, so the mode choice is brought up to date every 500 ms.
         /// </summary>
         private DispatcherTimer timerRefreshMode = new DispatcherTimer();
 

@@ -202,8 +202,12 @@ namespace Dragon
             pbUpload.Maximum = _nMaxUP;
         }
 
+        /// <summary>
+        /// Shows the priority that the driver reports and keeps it as the row's priority.
+        /// </summary>
         public void RefreshUIPriority(UInt64 nPriority)
         {
+            curPriority = (Int32)nPriority;
             isRefreshingUI = true;
             cbPriority.SelectedItem = (Priority)nPriority;
             isRefreshingUI = false;
@@ -297,6 +301,10 @@ namespace Dragon
             }
         }
 
+        /// <summary>
+        /// A priority the user chooses stays in the current mode and is kept under it
+        /// (SaveGroupProcessInfo); only a block set by hand switches the program to Advanced.
+        /// </summary>
         private void cbPriority_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             if (isRefreshingUI || cbPriority.SelectedItem == null)
@@ -305,7 +313,6 @@ namespace Dragon
             }
             SetCurPriorityForce((Int32)(Priority)cbPriority.SelectedItem, false);
             isUserSetPriority = true;
-            IsUserChanged = true;
         }
 
         private void cbBWLock_Click(object sender, RoutedEventArgs e)
