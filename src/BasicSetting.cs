@@ -28,30 +28,30 @@ namespace Dragon
         private static bool isAutoApSwitch = false; // auto ap switching on/off
         private static bool isAutoDetect = false;// auto detect Testcase make videocall failed on/off
 
-        [DllImport(@"\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void DllenWebRecognized(Boolean _blEnabled);
 
-        [DllImport(@"\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void DllenRxHighPriority(Boolean _blEnabled);
 
-        [DllImport(@"\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void EnableAutoApSwitch(Boolean _blEnabled);
 
-        [DllImport(@"\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void EnableAutoDetect(Boolean _blEnabled);
 
-        [DllImport(@"\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void SetMode(UInt32 nMode);
 
-        [DllImport(@"\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U4)]
         public static extern UInt32 RtAPI_SetDualStaConnectivity();
 
-        [DllImport(@"\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]
         public static extern bool RtAPI_isDBSSupported();
 
-        [DllImport(@"\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]
         public static extern bool RtAPI_isDBSConnected();
 
@@ -165,11 +165,12 @@ namespace Dragon
             UInt32 nRet = 0xE0000000;
             if (IsDBSSupported)
             {
-                // The native call is made only when the connected state differs from isEnable, so
-                // a request matching the current state makes no native call.
+                // The native call is made only when the connected state differs from isEnable, and
+                // its result is returned; a request matching the current state makes no native
+                // call and returns 0xE0000000.
                 if (IsDBSEnable != isEnable)
                 {
-                    RtAPI_SetDualStaConnectivity();
+                    nRet = RtAPI_SetDualStaConnectivity();
                 }
             }
             return nRet;

@@ -19,26 +19,26 @@ namespace Dragon
         /******************************/
         /* Dll interface              */
         /******************************/
-        [DllImport(@"\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_GetNetAdapterCount(ref int _nCount);
         /// <summary>
         /// The return value is read as a one-byte bool. The ref bool parameter uses the default
         /// four-byte BOOL marshalling, so the native signature must match both.
         /// </summary>
-        [DllImport(@"\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool API_GetSpeciAdapIsLink(int AdpIndex, ref bool isLink);
-        [DllImport(@"\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool API_GetSpeciAdapType(int AdpIndex, ref int adapterType);
-        [DllImport(@"\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_SetCRPriorityBindAdapter(int nPriorityIdx, int nAdapterIdx);  //nPriorityIdx: 0 -> 6,     nAdapIdx: 0 -> max no. of adapter
-        [DllImport(@"\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I4)]
         public static extern int API_GetCRPriorityBindAdapter(int nPriorityIdx);
-        [DllImport(@"\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_DllMapping2EnableAdapter(int nMaxSize, int[] MappingArray);
-        [DllImport(@"\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void DllClearCRPriorityMapping(); 
 
         private const int MAXADAPTER = 4;
@@ -354,23 +354,24 @@ namespace Dragon
         {
             int nAdapter = UNDEFINED;
             // The button selection is used directly as the slot index into RButtonAdapterBinding,
-            // which is the reverse of ReverseAdapter2RButton.
-            nAdapter = RButtonAdapterBinding[(int)RBPriority6.rtRBSelection];
+            // which is the reverse of ReverseAdapter2RButton. UNDEFINE has no slot and is taken as
+            // UNDEFINED.
+            nAdapter = RBPriority6.rtRBSelection != RtRadioButton.RBSelection.UNDEFINE ? RButtonAdapterBinding[(int)RBPriority6.rtRBSelection] : UNDEFINED;
             if (nAdapter != UNDEFINED)
                 API_SetCRPriorityBindAdapter((int)ENUMPRIORITY.FIRSTPRIORITY, nAdapter);
-            nAdapter = RButtonAdapterBinding[(int)RBPriority5.rtRBSelection];
+            nAdapter = RBPriority5.rtRBSelection != RtRadioButton.RBSelection.UNDEFINE ? RButtonAdapterBinding[(int)RBPriority5.rtRBSelection] : UNDEFINED;
             if (nAdapter != UNDEFINED)
                 API_SetCRPriorityBindAdapter((int)ENUMPRIORITY.SECONDPRIORITY, nAdapter);
-            nAdapter = RButtonAdapterBinding[(int)RBPriority4.rtRBSelection];
+            nAdapter = RBPriority4.rtRBSelection != RtRadioButton.RBSelection.UNDEFINE ? RButtonAdapterBinding[(int)RBPriority4.rtRBSelection] : UNDEFINED;
             if (nAdapter != UNDEFINED)
                 API_SetCRPriorityBindAdapter((int)ENUMPRIORITY.THIRDPRIORITY, nAdapter);
-            nAdapter = RButtonAdapterBinding[(int)RBPriority3.rtRBSelection];
+            nAdapter = RBPriority3.rtRBSelection != RtRadioButton.RBSelection.UNDEFINE ? RButtonAdapterBinding[(int)RBPriority3.rtRBSelection] : UNDEFINED;
             if (nAdapter != UNDEFINED)
                 API_SetCRPriorityBindAdapter((int)ENUMPRIORITY.FOURTHPRIORITY, nAdapter);
-            nAdapter = RButtonAdapterBinding[(int)RBPriority2.rtRBSelection];
+            nAdapter = RBPriority2.rtRBSelection != RtRadioButton.RBSelection.UNDEFINE ? RButtonAdapterBinding[(int)RBPriority2.rtRBSelection] : UNDEFINED;
             if (nAdapter != UNDEFINED)
                 API_SetCRPriorityBindAdapter((int)ENUMPRIORITY.FIFTHPRIORITY, nAdapter);
-            nAdapter = RButtonAdapterBinding[(int)RBPriority1.rtRBSelection];
+            nAdapter = RBPriority1.rtRBSelection != RtRadioButton.RBSelection.UNDEFINE ? RButtonAdapterBinding[(int)RBPriority1.rtRBSelection] : UNDEFINED;
             if (nAdapter != UNDEFINED)
                 API_SetCRPriorityBindAdapter((int)ENUMPRIORITY.LOWESTPRIORITY, nAdapter);
         }
@@ -379,8 +380,8 @@ namespace Dragon
         private void bnApplyCF_Click(object sender, RoutedEventArgs e)
         {
             // The native mapping is cleared before the new bindings are written. A priority whose
-            // selected slot holds UNDEFINED is skipped in SetCRPriorityBindAdapter, so it stays
-            // unbound rather than keeping its old adapter.
+            // selection is UNDEFINE, or whose selected slot holds UNDEFINED, is skipped in
+            // SetCRPriorityBindAdapter, so it stays unbound rather than keeping its old adapter.
             DllClearCRPriorityMapping();
             SetCRPriorityBindAdapter();
         }

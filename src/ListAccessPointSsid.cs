@@ -17,31 +17,31 @@ namespace Dragon
     public class ListAccessPointSsid
     {
         //wlan呼叫UpdateWiFiScanInfo, UI需要先呼叫此func更新一次資訊(共交由Wlan作業)
-        [DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool UpdateWiFiScanInfo([MarshalAs(UnmanagedType.LPWStr)]StringBuilder wlanGuid);
 
         //取得所有AP資訊(並非實質建構) ref src:https://stackoverflow.com/questions/4018933/setting-function-prototypes-for-pinvoke-dllimport 
-        [DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U8)]
         public static extern ulong GetAccessPointTable();
 
-        [DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U8)]
         public static extern ulong GetAccessPointRow(ulong pqAccessPointTable, uint nRow);
 
-        [DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U8)]
         public static extern ulong FirstAccessPoint(ulong pqAccessPointRow);
 
-        [DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U8)]
         public static extern ulong NextAccessPoint(ulong pAccessPoint);
 
         //取得AP的SSID,MAC,linkQuality,ChCenterFrequency,Privacy,Score等單一AP資訊(UI取得已內建好的Ap資訊)
         //input: pAccessPoint
         //output: others
-        [DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool GetAccessPointInfo(
             ulong pAccessPoint,
@@ -54,17 +54,17 @@ namespace Dragon
             );
 
         //shown,profile的AP方為可建構的AP
-        [DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool IsAccessPointShown(ulong pAccessPoint);
-        [DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool IsProfileAccessPoint(ulong pAccessPoint);
-        [DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool IsAccessPointConnected(ulong pAccessPoint);
 
-        [DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool IsWlanConnecting();
 

@@ -66,61 +66,61 @@ namespace Dragon
         /// <summary>
         /// Table, row and rule handles are native addresses carried as UInt64.
         /// </summary>
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_GetRuleTableMemAddr", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_GetRuleTableMemAddr", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U8)]
         public static extern UInt64 API_GetRuleTableMemAddr();
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_GetTableRow", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_GetTableRow", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U8)]
         public static extern UInt64 API_GetTableRow(UInt64 pqRuleTable, uint nRow);
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_GetFirstRule", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_GetFirstRule", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U8)]
         public static extern UInt64 API_GetFirstRule(UInt64 pqRuleRow);
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_GetNextRule", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_GetNextRule", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U8)]
         public static extern UInt64 API_GetNextRule(UInt64 psrRule);
 
         /// <summary>
         /// Both buffers are filled by the native side and need at least MAX_PATH capacity.
         /// </summary>
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_GetProcessNameByRule", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_GetProcessNameByRule", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool API_GetProcessNameByRule(UInt64 psrRule,
             [MarshalAs(UnmanagedType.LPWStr)] StringBuilder ProcessName,
             [MarshalAs(UnmanagedType.LPWStr)] StringBuilder ProcessPath);
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_DrawListMem", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_DrawListMem", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_DrawListMem(UInt64 psrRule, ref UInt64 nDownload, ref UInt64 nUpload,
             ref UInt64 nPriority, ref UInt64 nBlock, ref UInt64 nSendLimit, ref UInt64 nRecvLimit);
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_IsPsrRuleConnExist", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_IsPsrRuleConnExist", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool API_IsPsrRuleConnExist(UInt64 psrRule);
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_IsShown", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_IsShown", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool API_IsShown(UInt64 psrRule);
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_SetRulePosition2End", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_SetRulePosition2End", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_SetRulePosition2End(UInt64 psrRule);
 
         /// <summary>
         /// Returns the download and upload maxima in kbps.
         /// </summary>
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_GetAvailableBW", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_GetAvailableBW", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_GetAvailableBW(ref uint nBWMaxDN, ref uint nBWMaxUP);
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_GetCRPriorityBindAdapter", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_GetCRPriorityBindAdapter", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I4)]
         public static extern Int32 API_GetCRPriorityBindAdapter(Int32 nPriorityIdx);
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_GetSpeciAdapType", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_GetSpeciAdapType", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool API_GetSpeciAdapType(Int32 AdpIndex, ref Int32 adapterType);
 
-        [DllImport("\\RtBWCtrl.dll", EntryPoint = "IsRtDefDNSRule", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", EntryPoint = "IsRtDefDNSRule", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool IsRtDefDNSRule(UInt64 _psrRule);
         #endregion
@@ -1241,6 +1241,8 @@ namespace Dragon
                 {
                     SaveGroupProcessInfo(systemInfo.UsrSelModeType);
                     UIListProcessList.RemoveAt(i);
+                    // The next item has moved down into slot i, so i is checked again.
+                    i--;
                 }
                 systemInfo.Add2UsrGameList(processItem);
             }
@@ -1262,9 +1264,10 @@ namespace Dragon
             {
                 return;
             }
+            Process pro = null;
             try
             {
-                Process pro = Process.GetProcessById((Int32)wParam);
+                pro = Process.GetProcessById((Int32)wParam);
                 String ProcessFileName = pro.ProcessName.ToString() + ".exe";
 
                 var app = AppDomain.CurrentDomain;
@@ -1300,6 +1303,10 @@ namespace Dragon
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                pro?.Dispose();
             }
         }
         #endregion

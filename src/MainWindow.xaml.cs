@@ -102,13 +102,13 @@ namespace Dragon
         private ModeType modeBackup = ModeType.UNKNOW_TYPE;
 
 
-        [DllImport(@"\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern UInt32 API_InitRuntimeEnv();
 
-        [DllImport(@"\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_SaveRules();
 
-        [DllImport(@"\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool IsRemoteDeployEnabled();
 

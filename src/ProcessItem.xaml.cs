@@ -15,10 +15,10 @@ namespace Dragon
     /// </summary>
     public partial class ProcessItem : UserControl
     {
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_SetRulePriority", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_SetRulePriority", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_SetRulePriority(UInt64 psrRule, UInt64 nPriority);
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_SetRuleBlock", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_SetRuleBlock", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_SetRuleBlock(UInt64 psrRule, [MarshalAs(UnmanagedType.I1)] bool _blBlock);
 
         /// <summary>

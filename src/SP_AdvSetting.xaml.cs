@@ -149,6 +149,7 @@ namespace Dragon
 				// never stays stuck in its busy look.
 				gifConnecting.Visibility = Visibility.Hidden;
 				txtStatusDBS.Visibility = Visibility.Visible;
+				bnDBS.IsEnabled = true;
 			}));
 		}
 
@@ -160,7 +161,9 @@ namespace Dragon
 			gifConnecting.Position = System.TimeSpan.FromMilliseconds(1);
 			txtStatusDBS.Visibility = Visibility.Hidden;
 			// The state change and its polling sleep run off the UI thread, so the window stays
-			// responsive for the up-to-5-second wait.
+			// responsive for the up-to-5-second wait. The switch is off until EnableDBS is done, so
+			// only one change runs at a time.
+			bnDBS.IsEnabled = false;
 			new Thread(EnableDBS).Start();
 		}
 

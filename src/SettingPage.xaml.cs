@@ -34,34 +34,34 @@ namespace Dragon
         /// Every import below binds to the same native library with the Cdecl convention; declaring
         /// a different convention than the export uses would corrupt the call stack.
         /// </summary>
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_IsCrossFireSupported", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_IsCrossFireSupported", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I4)]
         public static extern int API_IsCrossFireSupported();
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_EnableCrossFire", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_EnableCrossFire", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern void API_EnableCrossFire(bool _blEnabled);
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_GetDiagMsg", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_GetDiagMsg", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_GetDiagMsg([MarshalAs(UnmanagedType.LPWStr)] StringBuilder strBuilder);
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_SwitchPriority2CF", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_SwitchPriority2CF", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool API_SwitchPriority2CF(bool isModifyRollBack, byte nPriority);
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_GetDiagMsgCount", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_GetDiagMsgCount", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I4)]
         public static extern int API_GetDiagMsgCount();
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_EnableDiagMsg", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_EnableDiagMsg", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern void API_EnableDiagMsg(bool _blEnabled);
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_IsCrossFireEnabled", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_IsCrossFireEnabled", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool API_IsCrossFireEnabled();
 
-        [DllImport("\\RtBWCtrlMid.dll", EntryPoint = "API_SetWIFISpeed", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", EntryPoint = "API_SetWIFISpeed", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_SetWIFISpeed(UInt32 _unWifiSpeed);
 
         DispatcherTimer timerLog = new DispatcherTimer();

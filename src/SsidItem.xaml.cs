@@ -18,15 +18,15 @@ namespace Dragon
 		/// I1 makes the native return value be read as a one-byte bool instead of the default
 		/// four-byte BOOL.
 		/// </summary>
-		[DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+		[DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
 		[return: MarshalAsAttribute(UnmanagedType.I1)]
 		public static extern bool DisconnectWlan([MarshalAs(UnmanagedType.LPWStr)] StringBuilder wlanGuid);
 
-		[DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+		[DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
 		[return: MarshalAsAttribute(UnmanagedType.I1)]
 		public static extern bool ConnectWlan([MarshalAs(UnmanagedType.LPWStr)] StringBuilder wlanGuid, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder profileName, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder macAddress);
 
-		[DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+		[DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
 		[return: MarshalAsAttribute(UnmanagedType.I1)]
 		public static extern bool IsAccessPointConnected(ulong pAccessPoint);
 

@@ -30,7 +30,7 @@ namespace Dragon
         /// <para>type:DLLExport</para>
         /// </summary>
         /// <param name="_nCount">tell the number of adapter</param>
-        [DllImport(@"\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_GetNetAdapterCount(ref int _nCount);
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Dragon
         /// <param name="strSpeed">The speed option of the adapter</param>
         /// <param name="strLinkState">The link state of the adapter</param>
         /// <param name="strDescription">The description of the adapter</param>
-        [DllImport(@"\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern Boolean API_GetSpeciAdapInfo(int AdpIndex, ref int adapterType,
             [MarshalAs(UnmanagedType.LPWStr)] StringBuilder strIPAddr,
@@ -59,7 +59,7 @@ namespace Dragon
         /// </summary>
         /// <param name="nMaxSize">The max number of adapter</param>
         /// <param name="MappingArray">The sate whether adapter index is bound to multiple-AP</param>
-        [DllImport(@"\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_DllMapping2EnableAdapter(int nMaxSize, int[] MappingArray);
 
         /// <summary>
@@ -243,9 +243,12 @@ namespace Dragon
                     if (_adapterType == ADAPTERTYPE.WIFI)
                     {
                         BrushConverter bc = new BrushConverter();
-                        // ARGB hex, fully opaque. Only WIFI adapters set this fill here.
+                        // ARGB hex, fully opaque. Only WIFI adapters get this fill; any other type
+                        // clears it, so a panel reused for a wired adapter drops the WIFI colour.
                         UIAdpInfo1.recAdpColor.Fill = (Brush)bc.ConvertFrom("#FFB840D6");
                     }
+                    else
+                        UIAdpInfo1.recAdpColor.Fill = null;
                     break;
 
                 case 1:
@@ -259,6 +262,8 @@ namespace Dragon
                         BrushConverter bc = new BrushConverter();
                         UIAdpInfo2.recAdpColor.Fill = (Brush)bc.ConvertFrom("#FFB840D6");
                     }
+                    else
+                        UIAdpInfo2.recAdpColor.Fill = null;
                     break;
 
                 case 2:
@@ -272,6 +277,8 @@ namespace Dragon
                         BrushConverter bc = new BrushConverter();
                         UIAdpInfo3.recAdpColor.Fill = (Brush)bc.ConvertFrom("#FFB840D6");
                     }
+                    else
+                        UIAdpInfo3.recAdpColor.Fill = null;
                     break;
 
                 case 3:
@@ -285,6 +292,8 @@ namespace Dragon
                         BrushConverter bc = new BrushConverter();
                         UIAdpInfo4.recAdpColor.Fill = (Brush)bc.ConvertFrom("#FFB840D6");
                     }
+                    else
+                        UIAdpInfo4.recAdpColor.Fill = null;
                     break;
             }
         }
@@ -320,15 +329,17 @@ namespace Dragon
             // Visibility is set from the count before any panel is filled.
             UIEnAdapterInfo(nTotalAdap);
 
-            for (int adpIndex = 0; adpIndex < nTotalAdap; adpIndex++)
+            for (int adpIndex = 0; adpIndex < nTotalAdap && adpIndex < MAXADAPTER; adpIndex++)
             {
                 // The native call takes the mapped native index, while the panel is chosen by
-                // display position adpIndex.
-                API_GetSpeciAdapInfo(AdapterBindingTable[adpIndex], ref adapterType, ipAddr,
-                                        macAddr, ref linkSpeed, strLinkState, strDescription);
-                // The link speed is shown as the raw integer text, with no unit scaling.
-                SetUIAdapterInfoDetail(adpIndex, (ADAPTERTYPE)adapterType, ipAddr.ToString(), macAddr.ToString(),
-                        linkSpeed.ToString(), strLinkState.ToString(), strDescription.ToString());
+                // display position adpIndex. A failed query leaves the panel as it was.
+                if (API_GetSpeciAdapInfo(AdapterBindingTable[adpIndex], ref adapterType, ipAddr,
+                                        macAddr, ref linkSpeed, strLinkState, strDescription))
+                {
+                    // The link speed is shown as the raw integer text, with no unit scaling.
+                    SetUIAdapterInfoDetail(adpIndex, (ADAPTERTYPE)adapterType, ipAddr.ToString(), macAddr.ToString(),
+                            linkSpeed.ToString(), strLinkState.ToString(), strDescription.ToString());
+                }
             }
         }
         #endregion
@@ -362,6 +373,8 @@ namespace Dragon
                     break;
                 case 2: txtDN.Text = strBandwidth_DN.ToString("#0.00") + " Mbps";
                     break;
+                case 3: txtDN.Text = strBandwidth_DN.ToString("#0.00") + " Gbps";
+                    break;
             }
 
             pos = 0;
@@ -381,6 +394,8 @@ namespace Dragon
                 case 1: txtUP.Text = strBandwidth_UP.ToString("f2") + " Kbps";
                     break;
                 case 2: txtUP.Text = strBandwidth_UP.ToString("f2") + " Mbps";
+                    break;
+                case 3: txtUP.Text = strBandwidth_UP.ToString("f2") + " Gbps";
                     break;
             }
         }

@@ -27,13 +27,13 @@ namespace Dragon
         }
 
         #region "API import"
-        [DllImport("\\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_GetAvailableBW(ref int nMaxDN, ref int nMaxUP);
 
-        [DllImport("\\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_SetBandwidth(int _nMaxDN, int _nMaxUP);
 
-        [DllImport("\\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I4)]
         public static extern int API_IsCrossFireSupported();
 
@@ -41,40 +41,40 @@ namespace Dragon
         /// The return is marshalled as a one-byte bool, so only the low byte of the native result
         /// decides true or false.
         /// </summary>
-        [DllImport("\\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I1)]
         public static extern bool API_IsCrossFireEnabled();
 
         /// <summary>
         /// With no MarshalAs, the bool goes out as a four-byte Win32 BOOL.
         /// </summary>
-        [DllImport("\\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_EnableCrossFire(bool _blEnabled);
 
-        [DllImport("\\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_GetNetAdapterCount(ref int _nCount);
 
         /// <summary>
         /// nMaxSize tells the library the array length; callers pass MAXADAPTER, the length of
         /// AdapterBindingTable.
         /// </summary>
-        [DllImport("\\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_DllMapping2EnableAdapter(
                 int nMaxSize,
                 [MarshalAs(UnmanagedType.LPArray)]
                 int[] MappingArray);
 
-        [DllImport("\\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.I4)] 
         public static extern int API_GetAdapterChangeStatus();
 
-        [DllImport("\\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void API_SetAdapterChangeStatus(int AdapterChangeStatus);
 
-        [DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern ulong UnInitRuntimeEnvironment();
 
-        [DllImport("\\RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrl.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void EnableBtPerfMode(bool _blEnabled);
 
         #endregion
@@ -449,13 +449,13 @@ namespace Dragon
         }
         /// <summary>
         /// Maps a library adapter number back to its table index. Only the first _nAdapterCount
-        /// slots are searched, so that count must not exceed MAXADAPTER. With duplicates the last
+        /// slots are searched, and no more than the table's MAXADAPTER. With duplicates the last
         /// index wins, and no match gives UNDEFINED.
         /// </summary>
         public int ReverseDLLAdapter2UI(int nAdapter)
         {
             int uiAdapter = UNDEFINED;
-            for (int i = 0; i < _nAdapterCount; i++)
+            for (int i = 0; i < _nAdapterCount && i < MAXADAPTER; i++)
                 if (AdapterBindingTable[i] == nAdapter)
                     uiAdapter = i;
             return uiAdapter;
@@ -545,10 +545,12 @@ namespace Dragon
 
         /// <summary>
         /// Both lists are saved before native teardown, so they are written even if
-        /// UnInitRuntimeEnvironment fails; its return value is ignored.
+        /// UnInitRuntimeEnvironment fails; its return value is ignored. The timer stops first, so
+        /// no later tick calls into the library after teardown.
         /// </summary>
         public void DragonClose()
         {
+            SystemInfoTimer.Stop();
             listAllProcess.Save2UsrDefDataBase();
             listAllProcess.Save2UsrGameFile();
             UnInitRuntimeEnvironment();

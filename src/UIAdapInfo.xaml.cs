@@ -48,10 +48,12 @@ namespace Dragon
             {
                 _adapterName = value;
                 txtAdpName.Text = _adapterName;
-                // A null name throws here. Names over 40 characters drop to font size 10, and
-                // nothing restores the size if a shorter name is set later.
+                // A null name throws here. Names over 40 characters drop to font size 10; a
+                // shorter name gets the inherited size back.
                 if (_adapterName.Length > 40)
                     txtAdpName.FontSize = 10;
+                else
+                    txtAdpName.ClearValue(TextBlock.FontSizeProperty);
             }
         }
         public string IPAddr

@@ -25,11 +25,11 @@ namespace Dragon
             public long nSize;
         };
         /// <summary>
-        /// Seven slots; DrawPieUI reads the six given by eTop5. Every slot it reads must hold a
-        /// name, or Length throws.
+        /// Seven slots; DrawPieUI reads the six given by eTop5. A slot with no record keeps a null
+        /// name and a zero size.
         /// </summary>
         private UpTop5Process[] maxProcess = new UpTop5Process[7];
-        [DllImport("\\RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("RtBWCtrlMid.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern bool API_CalTop5Down([MarshalAs(UnmanagedType.LPWStr)] StringBuilder strMaxProcess, bool IsDownload);
 
         /// <summary>
@@ -128,27 +128,27 @@ namespace Dragon
             txtUpFirst.Text = maxProcess[(int)eTop5.FIRST].strProcessName;
             // Names longer than 12 characters shrink to font size 12; the same rule applies to
             // each row.
-            if (maxProcess[(int)eTop5.FIRST].strProcessName.Length > 12)
+            if (maxProcess[(int)eTop5.FIRST].strProcessName?.Length > 12)
                 txtUpFirst.FontSize = 12;
             txtUpFirstRate.Text = (maxProcess[(int)eTop5.FIRST].nSize / dbUpTotal).ToString("P0");
             txtUpSec.Text = maxProcess[(int)eTop5.SECOND].strProcessName;
-            if (maxProcess[(int)eTop5.SECOND].strProcessName.Length > 12)
+            if (maxProcess[(int)eTop5.SECOND].strProcessName?.Length > 12)
                 txtUpSec.FontSize = 12;
             txtUpSecRate.Text = (maxProcess[(int)eTop5.SECOND].nSize / dbUpTotal).ToString("P0");
             txtUpThird.Text = maxProcess[(int)eTop5.THIRD].strProcessName;
-            if (maxProcess[(int)eTop5.THIRD].strProcessName.Length > 12)
+            if (maxProcess[(int)eTop5.THIRD].strProcessName?.Length > 12)
                 txtUpThird.FontSize = 12;
             txtUpThirdRate.Text = (maxProcess[(int)eTop5.THIRD].nSize / dbUpTotal).ToString("P0");
             txtUpFourth.Text = maxProcess[(int)eTop5.FOURTH].strProcessName;
-            if (maxProcess[(int)eTop5.FOURTH].strProcessName.Length > 12)
+            if (maxProcess[(int)eTop5.FOURTH].strProcessName?.Length > 12)
                 txtUpFourth.FontSize = 12;
             txtUpFourthRate.Text = (maxProcess[(int)eTop5.FOURTH].nSize / dbUpTotal).ToString("P0");
             txtUpFifth.Text = maxProcess[(int)eTop5.FIFTH].strProcessName;
-            if (maxProcess[(int)eTop5.FIFTH].strProcessName.Length > 12)
+            if (maxProcess[(int)eTop5.FIFTH].strProcessName?.Length > 12)
                 txtUpFifth.FontSize = 12;
             txtUpFifthRate.Text = (maxProcess[(int)eTop5.FIFTH].nSize / dbUpTotal).ToString("P0");
             txtUpOthers.Text = maxProcess[(int)eTop5.OTHERS].strProcessName;
-            if (maxProcess[(int)eTop5.OTHERS].strProcessName.Length > 12)
+            if (maxProcess[(int)eTop5.OTHERS].strProcessName?.Length > 12)
                 txtUpOthers.FontSize = 12;
             txtUpOthersRate.Text = (maxProcess[(int)eTop5.OTHERS].nSize / dbUpTotal).ToString("P0");
             // Keeps the shadow image hidden.

@@ -84,10 +84,14 @@ namespace Dragon
         #region "Start/Stop Hotpsot"
 
         /// <summary>
-        /// The method returns to its caller before the stop has finished.
+        /// The method returns to its caller before the stop has finished. With no manager it does
+        /// nothing.
         /// </summary>
         public async void StopMobileHotspot()
         {
+            if (tetheringManager == null)
+                return;
+
             await tetheringManager.StopTetheringAsync();
         }
 

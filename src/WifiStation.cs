@@ -32,13 +32,13 @@ namespace Dragon
 
         // Retrieve SSID and its password
 
-        [DllImport(@"\RtHNCtrl.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "InitMHInstance")]
+        [DllImport("RtHNCtrl.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "InitMHInstance")]
         public static extern UInt32 InitMHInstance(ref UInt32 wifiMHCtrl, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder strWifiSSID, [MarshalAs(UnmanagedType.LPWStr)] StringBuilder strWifiKey); 
 
-        [DllImport(@"\RtHNCtrl.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "EnableMobileHotspot")]
+        [DllImport("RtHNCtrl.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "EnableMobileHotspot")]
         public static extern UInt32 EnableMobileHotspot(ref UInt32 wifiMHCtrl);
 
-        [DllImport(@"\RtHNCtrl.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "DisableMobileHotspot")]
+        [DllImport("RtHNCtrl.dll", CallingConvention = CallingConvention.Cdecl, EntryPoint = "DisableMobileHotspot")]
         public static extern UInt32 DisableMobileHotspot(ref UInt32 wifiMHCtrl);
 
         // constructor & destructor

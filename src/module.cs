@@ -250,10 +250,10 @@ internal unsafe partial class Module
 		float cosAlpha = cos(alpha);
 		float sinAlpha = sin(alpha);
 		matrix_clear(matrix);
-		*(float*)((byte*)matrix + 64) = cosAlpha;
-		*(float*)((byte*)matrix + 72) = sinAlpha;
-		*(float*)((byte*)matrix + 84) = 1f;
-		*(float*)((byte*)matrix + 96) = 0f - sinAlpha;
+		*(float*)((byte*)matrix + 64) = 1f;
+		*(float*)((byte*)matrix + 84) = cosAlpha;
+		*(float*)((byte*)matrix + 88) = 0f - sinAlpha;
+		*(float*)((byte*)matrix + 100) = sinAlpha;
 		*(float*)((byte*)matrix + 104) = cosAlpha;
 		*(float*)((byte*)matrix + 124) = 1f;
 	}
@@ -263,10 +263,10 @@ internal unsafe partial class Module
 		float cosAlpha = cos(alpha);
 		float sinAlpha = sin(alpha);
 		matrix_clear(matrix);
-		*(float*)((byte*)matrix + 64) = 1f;
-		*(float*)((byte*)matrix + 84) = cosAlpha;
-		*(float*)((byte*)matrix + 88) = 0f - sinAlpha;
-		*(float*)((byte*)matrix + 100) = sinAlpha;
+		*(float*)((byte*)matrix + 64) = cosAlpha;
+		*(float*)((byte*)matrix + 72) = sinAlpha;
+		*(float*)((byte*)matrix + 84) = 1f;
+		*(float*)((byte*)matrix + 96) = 0f - sinAlpha;
 		*(float*)((byte*)matrix + 104) = cosAlpha;
 		*(float*)((byte*)matrix + 124) = 1f;
 	}

@@ -63,7 +63,7 @@ namespace Dragon.Tests
             BasicSetting.EnDBS(false);
             Assert.False(BasicSetting.IsDBSEnable);
 
-            BasicSetting.EnDBS(true);
+            Assert.Equal(0u, BasicSetting.EnDBS(true));
             Assert.True(BasicSetting.IsDBSEnable);
             BasicSetting.EnDBS(true);
             Assert.True(BasicSetting.IsDBSEnable);

@@ -36,6 +36,12 @@ namespace Dragon.Tests
             Assert.Equal(0xff, systemInfo.ReverseDLLAdapter2UI(3));
             // The unused slots hold 0xff too, but only the mapped ones are searched.
             Assert.Equal(0xff, systemInfo.ReverseDLLAdapter2UI(0xff));
+
+            // With more adapters than the table's four slots, the search stops at the table's end.
+            Environment.SetEnvironmentVariable("RTBW_ADAPTER_MAP", "0,1,2,3,4");
+            SystemInfo manyAdapters = new SystemInfo();
+            Environment.SetEnvironmentVariable("RTBW_ADAPTER_MAP", null);
+            Assert.Equal(0xff, manyAdapters.ReverseDLLAdapter2UI(4));
         }
 
         [Fact]
