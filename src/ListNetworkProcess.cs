@@ -50,7 +50,7 @@ namespace Dragon
         private List<ProcessInfo> StreamProcessInfoList = new List<ProcessInfo>();
         private List<ProcessInfo> BrowserProcessInfoList = new List<ProcessInfo>();
         private List<ProcessInfo> CommercialProcessInfoList = new List<ProcessInfo>();
-        private List<ProcessInfo> RrowStormProcessInfoList = new List<ProcessInfo>();
+        private List<ProcessInfo> RowStormProcessInfoList = new List<ProcessInfo>();
         private List<ProcessInfo> BtProcessInfoList = new List<ProcessInfo>();
         private List<ProcessInfo> UsrDefProcessInfoList = new List<ProcessInfo>();
 
@@ -177,7 +177,7 @@ namespace Dragon
                     groupList = UsrDefProcessInfoList;
                     break;
                 case ModeType.USR_SEL_ROWSTORM:
-                    groupList = RrowStormProcessInfoList;
+                    groupList = RowStormProcessInfoList;
                     break;
                 case ModeType.USR_SEL_BT:
                     groupList = BtProcessInfoList;
@@ -271,7 +271,7 @@ namespace Dragon
                                 CommercialProcessInfoList.Add(processInfo);
                                 break;
                             case ModeType.USR_SEL_ROWSTORM:
-                                RrowStormProcessInfoList.Add(processInfo);
+                                RowStormProcessInfoList.Add(processInfo);
                                 break;
                             case ModeType.USR_SEL_BT:
                                 BtProcessInfoList.Add(processInfo);
@@ -314,7 +314,7 @@ namespace Dragon
                         StreamProcessInfoList,
                         BrowserProcessInfoList,
                         CommercialProcessInfoList,
-                        RrowStormProcessInfoList,
+                        RowStormProcessInfoList,
                         BtProcessInfoList,
                         UsrDefProcessInfoList
                     };
@@ -383,7 +383,7 @@ namespace Dragon
 
             BasicSetting.SortingType = Sorting.Block;
         }
-        public void SortByPrioirty()
+        public void SortByPriority()
         {
             UIListProcessList = new ObservableCollection<ProcessItem>(UIListProcessList.
                         OrderBy(i => i.GetSortPriority()));
@@ -438,7 +438,7 @@ namespace Dragon
                     SortByName();
                     break;
                 case Sorting.Priority:
-                    SortByPrioirty();
+                    SortByPriority();
                     break;
                 case Sorting.Block:
                     SortByBlock();
@@ -1008,7 +1008,7 @@ namespace Dragon
                 case ModeType.USR_SEL_ROWSTORM: // RowStorm Mode
                     {
                         bool bRes = false;
-                        foreach (ProcessInfo processInfo in RrowStormProcessInfoList)
+                        foreach (ProcessInfo processInfo in RowStormProcessInfoList)
                         {
                             if (String.Compare(_processItem.GetProcessName(), processInfo.ProcessName, false) == 0)
                             {
@@ -1114,9 +1114,9 @@ namespace Dragon
             {
                 CommercialProcessInfoList.Clear();
             }
-            if (RrowStormProcessInfoList.Count != 0)
+            if (RowStormProcessInfoList.Count != 0)
             {
-                RrowStormProcessInfoList.Clear();
+                RowStormProcessInfoList.Clear();
             }
             if (BtProcessInfoList.Count != 0)
             {

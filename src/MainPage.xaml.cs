@@ -93,7 +93,7 @@ namespace Dragon
 
         private void bnSortPriority_Click(object sender, RoutedEventArgs e)
         {
-            listNetworkProcess.SortByPrioirty();
+            listNetworkProcess.SortByPriority();
             BindProcessList();
         }
 

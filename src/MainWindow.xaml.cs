@@ -827,7 +827,7 @@ namespace Dragon
             }
         }
 
-        public static void FadeOut(FrameworkElement frameworkElement, EventHandler completedEventHander)
+        public static void FadeOut(FrameworkElement frameworkElement, EventHandler completedEventHandler)
         {
             if (frameworkElement == null)
             {
@@ -841,9 +841,9 @@ namespace Dragon
                 Duration = new Duration(TimeSpan.FromSeconds(0.0)),
             };
 
-            if (completedEventHander != null)
+            if (completedEventHandler != null)
             {
-                doubleAnimation.Completed += completedEventHander;
+                doubleAnimation.Completed += completedEventHandler;
             }
 
             // With a zero Duration, Completed fires almost at once. The Closing caller relies on

@@ -229,7 +229,7 @@ namespace Dragon
         /// Enabling cross fire turns automatic priority off, and disabling it turns automatic
         /// priority back on; the two flags are always set opposite.
         /// </summary>
-        private void EnableCrossFile(bool isEnable)
+        private void EnableCrossFire(bool isEnable)
         {
             API_EnableCrossFire(isEnable);
             systemInfo.IsAutoPriority = !isEnable;
@@ -286,7 +286,7 @@ namespace Dragon
                 }
                 else
                 {
-                    MessageBox.Show(Dragon.Properties.Resources.mb_RrowStorm_ErrMsg);
+                    MessageBox.Show(Dragon.Properties.Resources.mb_RowStorm_ErrMsg);
                 }
             }
         }

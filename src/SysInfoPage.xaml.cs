@@ -450,13 +450,13 @@ namespace Dragon
         }
         #endregion
 
-        #region timerSpeetTetst_Elapsed
+        #region timerSpeedTest_Elapsed
         /// <summary>
         /// Final call GetBandwidth().
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void timerSpeedTetst_Elapsed(object sender, ElapsedEventArgs e)
+        private void timerSpeedTest_Elapsed(object sender, ElapsedEventArgs e)
         {
             // The counter starts at 0 and is incremented on each elapsed event, so the 62nd event
             // stops the timer and updates the speed text, then resets the count for the next run.

@@ -81,7 +81,7 @@ namespace Dragon
 
         }
 
-        #region "Start/Stop Hotpsot"
+        #region "Start/Stop Hotspot"
 
         /// <summary>
         /// The method returns to its caller before the stop has finished. With no manager it does

@@ -44,9 +44,9 @@ namespace Dragon.Properties
             get { return ResourceManager.GetString("strIsRunning"); }
         }
 
-        public static string mb_RrowStorm_ErrMsg
+        public static string mb_RowStorm_ErrMsg
         {
-            get { return ResourceManager.GetString("mb_RrowStorm_ErrMsg"); }
+            get { return ResourceManager.GetString("mb_RowStorm_ErrMsg"); }
         }
 
         public static string strResetConfirm
