@@ -143,10 +143,10 @@ namespace Dragon
         }
 
         /// <summary>
-        /// nQuantity is the column index, not a count. Only wireless and dual-band types change the
-        /// image and line colour. Other types, or a failed type query, keep the XAML defaults.
+        /// Only wireless and dual-band types change the image and line colour of column nColumn.
+        /// Other types, or a failed type query, keep the XAML defaults.
         /// </summary>
-        private void ChangeWifiImage(int nAdpIndex, int nQuantity)
+        private void ChangeWifiImage(int nAdpIndex, int nColumn)
         {
             int type = 0;
             if (API_GetSpeciAdapType(nAdpIndex, ref type))
@@ -154,7 +154,7 @@ namespace Dragon
                 if (type == (int)SystemInfo.NICType.WIRELESS_LAN)
                 {
                     var bc = new BrushConverter();
-                    switch ((RtRadioButton.RBSelection)nQuantity)
+                    switch ((RtRadioButton.RBSelection)nColumn)
                     {
                         case RtRadioButton.RBSelection.ONE:
                             imgNic1.Source = new BitmapImage(new Uri(@"image/SP_CF_wifi_1.png", UriKind.Relative));
@@ -177,7 +177,7 @@ namespace Dragon
                 else if (type == (int)SystemInfo.NICType.WIRELESS_LAN_DUAL_BAND)
                 {
                     var bc = new BrushConverter();
-                    switch ((RtRadioButton.RBSelection)nQuantity)
+                    switch ((RtRadioButton.RBSelection)nColumn)
                     {
                         case RtRadioButton.RBSelection.ONE:
                             imgNic1.Source = new BitmapImage(new Uri(@"image/SP_CF_wifi_dbs1.png", UriKind.Relative));

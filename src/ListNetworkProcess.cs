@@ -757,9 +757,7 @@ namespace Dragon
         /// </summary>
         void ChangePriorityByUsrSelMode(ProcessItem _processItem)
         {
-            ModeType ItemModeType = systemInfo.UsrSelModeType;
-
-            switch(ItemModeType)
+            switch(systemInfo.UsrSelModeType)
             {
                 case ModeType.USR_SEL_AUTO: // Auto Mode
                     {

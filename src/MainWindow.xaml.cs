@@ -27,7 +27,7 @@ using System.Windows.Media.TextFormatting;
 using System.Windows.Threading;
  
 
-using WFMsg = System.Windows.Forms;
+using Forms = System.Windows.Forms;
 
 
 namespace Dragon
@@ -68,10 +68,10 @@ namespace Dragon
         private MainPage mainPage = null;
         private BlankPage blankPage = null;
 
-        private WFMsg.NotifyIcon notifyIcon;
-        private WFMsg.ContextMenu contextMenu;
-        private WFMsg.MenuItem menuItemExit;
-        private WFMsg.MenuItem menuItemShow;
+        private Forms.NotifyIcon notifyIcon;
+        private Forms.ContextMenu contextMenu;
+        private Forms.MenuItem menuItemExit;
+        private Forms.MenuItem menuItemShow;
         private System.ComponentModel.IContainer components;
 
         /// <summary>
@@ -214,10 +214,10 @@ namespace Dragon
         {
             // Initialize WinForms components.
             components = new System.ComponentModel.Container();
-            contextMenu = new WFMsg.ContextMenu();
-            menuItemExit = new WFMsg.MenuItem();
-            menuItemShow = new WFMsg.MenuItem();
-            notifyIcon = new WFMsg.NotifyIcon(components);
+            contextMenu = new Forms.ContextMenu();
+            menuItemExit = new Forms.MenuItem();
+            menuItemShow = new Forms.MenuItem();
+            notifyIcon = new Forms.NotifyIcon(components);
             // Initialize contextMenu1
             // Create menu item.
 
@@ -252,7 +252,7 @@ namespace Dragon
             notifyIcon.DoubleClick += new System.EventHandler(this.notifyIcon_DoubleClick);
 
             // The 2000 is the balloon's timeout in milliseconds.
-            notifyIcon.ShowBalloonTip(2000, Properties.Resources.str_AppName, Properties.Resources.str_AppName + " is monitoring your network traffic now", WFMsg.ToolTipIcon.Info);
+            notifyIcon.ShowBalloonTip(2000, Properties.Resources.str_AppName, Properties.Resources.str_AppName + " is monitoring your network traffic now", Forms.ToolTipIcon.Info);
 
             return true;
         }
@@ -374,8 +374,8 @@ namespace Dragon
 
             // The current process is in this list too, so a length above 1 means another process
             // with the same name is running.
-            Process[] temp = Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName);
-            if (temp.Length > 1)
+            Process[] processes = Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName);
+            if (processes.Length > 1)
             {
                 blExe = true;
             }

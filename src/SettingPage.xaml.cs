@@ -395,12 +395,12 @@ namespace Dragon
                     break;
                 case UISettingPage.ADVSETTING:
                     grAdvSetting.Visibility = Visibility.Visible;
-                    SP_AdvSetting status_AdvSetting = new SP_AdvSetting(systemInfo, listNetworkProcess);
-                    grAdvSetting.Children.Add(status_AdvSetting);
+                    SP_AdvSetting curAdvSetting = new SP_AdvSetting(systemInfo, listNetworkProcess);
+                    grAdvSetting.Children.Add(curAdvSetting);
                     // In remote deploy mode the advanced panel's own reset button is disabled.
                     if (BasicSetting.UserSelectGroup == ModeType.REMOTE_DEPLOY_TYPE)
                     {
-                        status_AdvSetting.bnReset.IsEnabled = false;
+                        curAdvSetting.bnReset.IsEnabled = false;
                     }
                     imgAdvSetting.Source = new BitmapImage(new Uri("image/btn_fold.png", UriKind.Relative));
                     imgBtnAdvSetting.Visibility = Visibility.Visible;

@@ -357,45 +357,45 @@ namespace Dragon
             // until it is at most 1024. Example: 1,500,000 B/s is 12,000,000 bps, which is
             // 11718.75 Kbps and finally shows as "11.44 Mbps" with pos 2. Exactly 1024 stays at
             // pos 0 as "1024 bps".
-            double strBandwidth_DN = Convert.ToDouble(systemInfo.GetDNBandwidth());
-            strBandwidth_DN *= 8;
+            double bandwidthDN = Convert.ToDouble(systemInfo.GetDNBandwidth());
+            bandwidthDN *= 8;
 
-            while (strBandwidth_DN > 1024)
+            while (bandwidthDN > 1024)
             {
-                strBandwidth_DN /= 1024;
+                bandwidthDN /= 1024;
                 pos++;
             }
             switch (pos)
             {
-                case 0: txtDN.Text = strBandwidth_DN.ToString() + " bps";
+                case 0: txtDN.Text = bandwidthDN.ToString() + " bps";
                     break;
-                case 1: txtDN.Text = strBandwidth_DN.ToString("#0.00") + " Kbps";
+                case 1: txtDN.Text = bandwidthDN.ToString("#0.00") + " Kbps";
                     break;
-                case 2: txtDN.Text = strBandwidth_DN.ToString("#0.00") + " Mbps";
+                case 2: txtDN.Text = bandwidthDN.ToString("#0.00") + " Mbps";
                     break;
-                case 3: txtDN.Text = strBandwidth_DN.ToString("#0.00") + " Gbps";
+                case 3: txtDN.Text = bandwidthDN.ToString("#0.00") + " Gbps";
                     break;
             }
 
             pos = 0;
 
-            double strBandwidth_UP = Convert.ToDouble(systemInfo.GetUPBandwidth());
-            strBandwidth_UP *= 8;
+            double bandwidthUP = Convert.ToDouble(systemInfo.GetUPBandwidth());
+            bandwidthUP *= 8;
 
-            while (strBandwidth_UP > 1024)
+            while (bandwidthUP > 1024)
             {
-                strBandwidth_UP /= 1024;
+                bandwidthUP /= 1024;
                 pos++;
             }
             switch (pos)
             {
-                case 0: txtUP.Text = strBandwidth_UP.ToString() + " bps";
+                case 0: txtUP.Text = bandwidthUP.ToString() + " bps";
                     break;
-                case 1: txtUP.Text = strBandwidth_UP.ToString("f2") + " Kbps";
+                case 1: txtUP.Text = bandwidthUP.ToString("f2") + " Kbps";
                     break;
-                case 2: txtUP.Text = strBandwidth_UP.ToString("f2") + " Mbps";
+                case 2: txtUP.Text = bandwidthUP.ToString("f2") + " Mbps";
                     break;
-                case 3: txtUP.Text = strBandwidth_UP.ToString("f2") + " Gbps";
+                case 3: txtUP.Text = bandwidthUP.ToString("f2") + " Gbps";
                     break;
             }
         }
@@ -481,8 +481,8 @@ namespace Dragon
         /// <param name="e"></param>
         private void bnSpeedTest_Click(object sender, RoutedEventArgs e)
         {
-            BwCtrlPage nPage6 = new BwCtrlPage(pageTransitionCtrl, systemInfo, this);
-            pageTransitionCtrl.ShowPage(nPage6);
+            BwCtrlPage bwCtrlPage = new BwCtrlPage(pageTransitionCtrl, systemInfo, this);
+            pageTransitionCtrl.ShowPage(bwCtrlPage);
         }
         #endregion
     }

@@ -45,25 +45,25 @@ namespace Dragon
             // false asks for the upload list; the buffer holds 1024 characters.
             API_CalTop5Down(_strMaxProcess, false);
 
-            foreach (string maxSize in _strMaxProcess.ToString().Split(';'))
+            foreach (string record in _strMaxProcess.ToString().Split(';'))
             {
-                string[] myResult = maxSize.Split(',');
+                string[] fields = record.Split(',');
                 int i = 0;
-                foreach (string fields in myResult)
+                foreach (string field in fields)
                 {
                     switch (i)
                     {
                         case 0:
-                            string[] temp = fields.Split('\\');
-                            maxProcess[j].strProcessName = temp[temp.Length - 1];
+                            string[] pathParts = field.Split('\\');
+                            maxProcess[j].strProcessName = pathParts[pathParts.Length - 1];
                             break;
                         case 1:
                             // A zero size in the first record is stored as 1, so all-zero data
                             // summed with slot 0 gives a nonzero total instead of 0/0 shares.
-                            if (j == 0 && Convert.ToInt64(fields) == 0)
+                            if (j == 0 && Convert.ToInt64(field) == 0)
                                 maxProcess[j].nSize = 1;
                             else
-                                maxProcess[j].nSize = Convert.ToInt64(fields);
+                                maxProcess[j].nSize = Convert.ToInt64(field);
                             j++;
                             break;
                     }

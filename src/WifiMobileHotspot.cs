@@ -105,21 +105,20 @@ namespace Dragon
             WifiMobileHotspotStatus retStatus = WifiMobileHotspotStatus.UNDEFINE;
 
             var profiles = NetworkInformation.GetConnectionProfiles();
-            ConnectionProfile myAIR = null;
-            myAIR = profiles.FirstOrDefault(x => x.ProfileName.Equals(strAdapter));
+            ConnectionProfile adapterProfile = profiles.FirstOrDefault(x => x.ProfileName.Equals(strAdapter));
 
             var access = await WiFiAdapter.RequestAccessAsync();
             if (access == WiFiAccessStatus.Allowed)
             {
 
-                var result = await DeviceInformation.FindAllAsync(WiFiAdapter.GetDeviceSelector());
+                var wifiAdapters = await DeviceInformation.FindAllAsync(WiFiAdapter.GetDeviceSelector());
 
-                if (result.Count >= 1 && myAIR != null)
+                if (wifiAdapters.Count >= 1 && adapterProfile != null)
                 {
                     // This replaces the manager built in the constructor, so later counts and
                     // client queries use this profile. The SSID and PASSWORD properties still
                     // return the values read in the constructor.
-                    tetheringManager = NetworkOperatorTetheringManager.CreateFromConnectionProfile(myAIR);
+                    tetheringManager = NetworkOperatorTetheringManager.CreateFromConnectionProfile(adapterProfile);
                     var accessPointConfiguration = new NetworkOperatorTetheringAccessPointConfiguration
                     {
                         Passphrase = strPassphrase,
@@ -129,9 +128,9 @@ namespace Dragon
                     // The configuration is applied before starting, so the new SSID and passphrase
                     // take effect for this session.
                     await tetheringManager.ConfigureAccessPointAsync(accessPointConfiguration);
-                    var result2 = await tetheringManager.StartTetheringAsync();
+                    var startResult = await tetheringManager.StartTetheringAsync();
 
-                    if (result2.Status == TetheringOperationStatus.Success)
+                    if (startResult.Status == TetheringOperationStatus.Success)
                         retStatus = WifiMobileHotspotStatus.ENABLE;
                     else
                         retStatus = WifiMobileHotspotStatus.FAILED;
