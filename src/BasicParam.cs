@@ -28,6 +28,6 @@ namespace Dragon
         /// <summary>
         /// The downloaded archive sits beside the DragonDB path above, in the same temp folder.
         /// </summary>
-        public static readonly String DBdownloadedFile = Path.Combine(Path.GetTempPath() + "DragonDB.zip").ToString();
+        public static readonly String DBdownloadedFile = Path.Combine(Path.GetTempPath() + "DragonDB.zip");
     }
 }

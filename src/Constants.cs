@@ -58,7 +58,7 @@ namespace Dragon
         /// folder. Path.Combine with one argument returns it unchanged.
         /// </summary>
         public readonly static string       DBdownloadedPath            = Path.Combine(Path.GetTempPath() + "DragonDB");
-        public readonly static string       DBdownloadedFile            = Path.Combine(Path.GetTempPath() + "DragonDB.zip").ToString();
+        public readonly static string       DBdownloadedFile            = Path.Combine(Path.GetTempPath() + "DragonDB.zip");
         public const string                 DNSDatabase                 = "WRecData.dat";
 
         public const string                 FtpUser                     = "<FTP_USER>";

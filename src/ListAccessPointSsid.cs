@@ -139,12 +139,12 @@ namespace Dragon
 
         public void SortByScore()
         {
-            UIListSsidList = new ObservableCollection<SsidItem>(UIListSsidList.OrderByDescending(i => i.Score).Select(i => i));
+            UIListSsidList = new ObservableCollection<SsidItem>(UIListSsidList.OrderByDescending(i => i.Score));
         }
 
         public void SortByLinkQuality()
         {
-            UIListSsidList = new ObservableCollection<SsidItem>(UIListSsidList.OrderByDescending(i => i.LinkQuality).Select(i => i));
+            UIListSsidList = new ObservableCollection<SsidItem>(UIListSsidList.OrderByDescending(i => i.LinkQuality));
         }
 
         public void SortByPrivacy()
@@ -203,9 +203,9 @@ namespace Dragon
                     _ssid.txtConnectStatus.Text = "";
                 }
 
-                _ssid.txtTipSsid.Text = _ssid.Ssid.ToString();
+                _ssid.txtTipSsid.Text = _ssid.Ssid;
                 _ssid.txtTipInfo.Text =
-                    "\nMAC: " + _ssid.MacAddress.ToString() +
+                    "\nMAC: " + _ssid.MacAddress +
                     "\nLink Quality: " + _ssid.LinkQuality.ToString() +
                     "\nChannel: " + (_ssid.ChCenterFrequency <= 2484 ? "2.4 GHz" : "5 GHz");
                 // The progress bar shows the raw link quality value.
@@ -303,7 +303,7 @@ namespace Dragon
             // slot i and that item still has to be checked.
             for (int i = 0; i < UIListSsidList.Count; )
             {
-                SsidItem _ssidItem = (SsidItem)UIListSsidList[i];
+                SsidItem _ssidItem = UIListSsidList[i];
                 if (IsAccessPointShown(_ssidItem.GetpAccessPoint()) == false || IsProfileAccessPoint(_ssidItem.GetpAccessPoint()) == false)
                 {
                     UIListSsidList.RemoveAt(i);

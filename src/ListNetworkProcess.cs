@@ -469,9 +469,7 @@ namespace Dragon
                     {
                         API_GetProcessNameByRule(psrRule, ProcessName, ProcessPath);
 
-                        if (CreateProcessItem(psrRule, ProcessName.ToString(), ProcessPath.ToString()))
-                        {
-                        }
+                        CreateProcessItem(psrRule, ProcessName.ToString(), ProcessPath.ToString());
                     }
                     else
                     {
@@ -1255,7 +1253,6 @@ namespace Dragon
         /// </summary>
         void GetActiveWindow()
         {
-            StringBuilder _path = new StringBuilder(256);
             uint wParam;
             GetWindowThreadProcessId(GetForegroundWindow(), out wParam);
             if(wParam == 0)
@@ -1266,7 +1263,7 @@ namespace Dragon
             try
             {
                 pro = Process.GetProcessById((Int32)wParam);
-                String ProcessFileName = pro.ProcessName.ToString() + ".exe";
+                String ProcessFileName = pro.ProcessName + ".exe";
 
                 var app = AppDomain.CurrentDomain;
                 // Focusing this program updates CurrentProcess without flagging a mode change, so
@@ -1281,10 +1278,9 @@ namespace Dragon
                 // the window title is used to map one of them to MicrosoftEdgeCP.exe.
                 if (String.Compare(ProcessFileName, "ApplicationFrameHost.exe") == 0)
                 {
-                    var processID = wParam.ToString();
-                    var processName = pro.MainModule.FileName.ToString();
+                    var processName = pro.MainModule.FileName;
 
-                    if (pro.MainWindowTitle.ToString().Contains("Microsoft Edge"))
+                    if (pro.MainWindowTitle.Contains("Microsoft Edge"))
                     {
                         ProcessFileName = "MicrosoftEdgeCP.exe";
                     } 

@@ -392,7 +392,7 @@ namespace Dragon
             if (File.Exists("info.dat") == false)
             {
                 string strInfoDatSource = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + "info.dat";
-                string strInfoDatDest = Directory.GetCurrentDirectory().ToString() + @"\" + "info.dat";
+                string strInfoDatDest = Directory.GetCurrentDirectory() + @"\" + "info.dat";
 
                 try
                 {
@@ -419,7 +419,7 @@ namespace Dragon
             if (File.Exists("WRecData.dat") == false)
             {
                 string strWRecDataDatSource = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + "WRecData.dat";
-                string strWRecDataDatDest = Directory.GetCurrentDirectory().ToString() + @"\" + "WRecData.dat";
+                string strWRecDataDatDest = Directory.GetCurrentDirectory() + @"\" + "WRecData.dat";
 
                 try
                 {
@@ -436,7 +436,7 @@ namespace Dragon
             if (File.Exists("Dragon.dat") == false)
             {
                 string strDragonDatSource = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + "Dragon.dat";
-                string strDragonDatDest = Directory.GetCurrentDirectory().ToString() + @"\" + "Dragon.dat";
+                string strDragonDatDest = Directory.GetCurrentDirectory() + @"\" + "Dragon.dat";
 
                 try
                 {
@@ -452,7 +452,7 @@ namespace Dragon
             if (File.Exists("Internet.dat") == false)
             {
                 string strInternetDatSource = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + "Internet.dat";
-                string strInternetDatDest = Directory.GetCurrentDirectory().ToString() + @"\" + "Internet.dat";
+                string strInternetDatDest = Directory.GetCurrentDirectory() + @"\" + "Internet.dat";
 
                 try
                 {
@@ -469,7 +469,7 @@ namespace Dragon
             if (File.Exists("Entertainment.dat") == false)
             {
                 string strEntertainmentDatSource = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + "Entertainment.dat";
-                string strEntertainmentDatDest = Directory.GetCurrentDirectory().ToString() + @"\" + "Entertainment.dat";
+                string strEntertainmentDatDest = Directory.GetCurrentDirectory() + @"\" + "Entertainment.dat";
 
                 try
                 {
@@ -485,7 +485,7 @@ namespace Dragon
             if (File.Exists("Commercial.dat") == false)
             {
                 string strCommercialDatSource = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + "Commercial.dat";
-                string strCommercialDatDest = Directory.GetCurrentDirectory().ToString() + @"\" + "Commercial.dat";
+                string strCommercialDatDest = Directory.GetCurrentDirectory() + @"\" + "Commercial.dat";
 
                 try
                 {
@@ -501,7 +501,7 @@ namespace Dragon
             if (File.Exists("except.dat") == false)
             {
                 string strExceptDatSource = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + "except.dat";
-                string strExceptDatDest = Directory.GetCurrentDirectory().ToString() + @"\" + "except.dat";
+                string strExceptDatDest = Directory.GetCurrentDirectory() + @"\" + "except.dat";
 
                 try
                 {
@@ -517,7 +517,7 @@ namespace Dragon
             if (File.Exists("BtPerf.dat") == false)
             {
                 string strBtPerfIniSource = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\" + "BtPerf.dat";
-                string strBtPerfIniDest = Directory.GetCurrentDirectory().ToString() + @"\" + "BtPerf.dat";
+                string strBtPerfIniDest = Directory.GetCurrentDirectory() + @"\" + "BtPerf.dat";
 
                 try
                 {

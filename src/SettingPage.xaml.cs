@@ -87,7 +87,6 @@ namespace Dragon
 
             this.Dispatcher.Invoke(new Action(() =>
                 {
-                    string strMsg = strBuilder.ToString();
                     // The text "EMPTY" is treated as no message and is not listed. The comparison
                     // is case-sensitive, so only that exact spelling is skipped.
                     if (String.Compare(strBuilder.ToString(), "EMPTY", false) != 0)

@@ -409,7 +409,7 @@ namespace Dragon
         {
             // Invoke runs the delegate synchronously on the UI thread. This lets the method be
             // called from a non-UI thread as well as from the constructor and the Tick handler.
-            this.Dispatcher.Invoke((Action)(() =>
+            this.Dispatcher.Invoke(() =>
             {
                 int pos = 0;
 
@@ -446,7 +446,7 @@ namespace Dragon
                 {
                     txtVGA2Info.Text = systemInfo.GetVGAInfo(1);// if has two VGAs, show second VGA information
                 }
-            }));
+            });
         }
         #endregion
 
@@ -465,7 +465,7 @@ namespace Dragon
                 timerSpeedTest.Stop();
                 // System.Timers.Timer raises Elapsed on a thread-pool thread here, so GetBandwidth
                 // must be marshalled to the UI thread before it sets text.
-                this.Dispatcher.Invoke((Action)(() => { GetBandwidth(); }));
+                this.Dispatcher.Invoke(() => { GetBandwidth(); });
                 nSpeedTestTimerCount = 0;
             }
             else

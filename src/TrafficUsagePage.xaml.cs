@@ -11,15 +11,13 @@ namespace Dragon
     public partial class TrafficUsagePage : UserControl
     {
         /// <summary>
-        /// Shows a new BwUsagePage at once so the page opens with content. The transition name is
-        /// parsed ignoring case.
+        /// Shows a new BwUsagePage at once so the page opens with content.
         /// </summary>
         public TrafficUsagePage()
         {
             InitializeComponent();
 
-            pageTransitionCtrl.TransitionType = (PageTransitionType)Enum.Parse(typeof(PageTransitionType),
-                            "SlideAndFade", true);
+            pageTransitionCtrl.TransitionType = PageTransitionType.SlideAndFade;
             BwUsagePage bwPage = new BwUsagePage();
             pageTransitionCtrl.ShowPage(bwPage);
         }
@@ -39,8 +37,7 @@ namespace Dragon
         /// </summary>
         private void bnImmediate_Click(object sender, RoutedEventArgs e)
         {
-            pageTransitionCtrl.TransitionType = (PageTransitionType)Enum.Parse(typeof(PageTransitionType),
-                    "SlideAndFade", true);
+            pageTransitionCtrl.TransitionType = PageTransitionType.SlideAndFade;
             BwUsagePage bwPage = new BwUsagePage();
             pageTransitionCtrl.ShowPage(bwPage);
         }

@@ -49,11 +49,6 @@ namespace Dragon
                     {
                         tetheringManager = NetworkOperatorTetheringManager.CreateFromConnectionProfile(profile);
                     }
-
-                    if (tetheringManager != null)
-                    {
-                        var testState = tetheringManager.TetheringOperationalState;
-                    }
                 }
                 var accessPoint = new NetworkOperatorTetheringAccessPointConfiguration();
 
@@ -221,9 +216,6 @@ namespace Dragon
             var profiles = NetworkInformation.GetConnectionProfiles();
             foreach (var profile in profiles)
             {
-                var adapter = profile.NetworkAdapter;
-                var names = profile.GetNetworkNames();
-
                 MessageBox.Show("IsWlan = " + profile.IsWlanConnectionProfile.ToString() + "\n" +
                                 "IsWwan = " + profile.IsWwanConnectionProfile.ToString() + "\n" +
                                 "ProfileName = " + profile.ProfileName + "\n" +
