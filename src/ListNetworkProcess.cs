@@ -1193,22 +1193,22 @@ namespace Dragon
 
                     if (API_GetSpeciAdapType(nPriorityIdx, ref adapterType) == true)
                     {
-                        if(adapterType == 1)
+                        if(adapterType == (Int32)SystemInfo.NICType.LAN_INTEGRATED)
                         {
-                            processItem.RefreshGroupUI(false, id, 1);//1 adptInteg
+                            processItem.RefreshGroupUI(false, id, (Int32)SystemInfo.NICType.LAN_INTEGRATED);
                         }
-                        else if(adapterType == 2)
+                        else if(adapterType == (Int32)SystemInfo.NICType.WIRELESS_LAN)
                         {
-                            processItem.RefreshGroupUI(false, id, 2);//2 adptWifi
+                            processItem.RefreshGroupUI(false, id, (Int32)SystemInfo.NICType.WIRELESS_LAN);
                         }
                         else
                         {
-                            processItem.RefreshGroupUI(false, id, 0);// 0 adptDis
+                            processItem.RefreshGroupUI(false, id, (Int32)SystemInfo.NICType.LAN_DISCRETE);
                         }
                     }
                     else
                     {
-                        processItem.RefreshGroupUI(false, id, 0);// 0 adptDis
+                        processItem.RefreshGroupUI(false, id, (Int32)SystemInfo.NICType.LAN_DISCRETE);
                     }
                 }
                 else

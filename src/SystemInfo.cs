@@ -469,7 +469,7 @@ namespace Dragon
         public int GetCFSupported()
         {
             int nRet = API_IsCrossFireSupported();
-            if (Convert.ToBoolean(nRet & 0x10000000))
+            if (Convert.ToBoolean(nRet & PreDirective.CFMaskSUPPORTED))
                 nRet = 0;
             else
                 nRet = nRet & 0xff;
