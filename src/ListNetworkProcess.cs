@@ -1253,17 +1253,17 @@ namespace Dragon
         /// </summary>
         void GetActiveWindow()
         {
-            uint wParam;
-            GetWindowThreadProcessId(GetForegroundWindow(), out wParam);
-            if(wParam == 0)
+            uint processId;
+            GetWindowThreadProcessId(GetForegroundWindow(), out processId);
+            if(processId == 0)
             {
                 return;
             }
-            Process pro = null;
+            Process process = null;
             try
             {
-                pro = Process.GetProcessById((Int32)wParam);
-                String ProcessFileName = pro.ProcessName + ".exe";
+                process = Process.GetProcessById((Int32)processId);
+                String ProcessFileName = process.ProcessName + ".exe";
 
                 var app = AppDomain.CurrentDomain;
                 // Focusing this program updates CurrentProcess without flagging a mode change, so
@@ -1278,9 +1278,9 @@ namespace Dragon
                 // the window title is used to map one of them to MicrosoftEdgeCP.exe.
                 if (String.Compare(ProcessFileName, "ApplicationFrameHost.exe") == 0)
                 {
-                    var processName = pro.MainModule.FileName;
+                    var processName = process.MainModule.FileName;
 
-                    if (pro.MainWindowTitle.Contains("Microsoft Edge"))
+                    if (process.MainWindowTitle.Contains("Microsoft Edge"))
                     {
                         ProcessFileName = "MicrosoftEdgeCP.exe";
                     } 
@@ -1300,7 +1300,7 @@ namespace Dragon
             }
             finally
             {
-                pro?.Dispose();
+                process?.Dispose();
             }
         }
         #endregion

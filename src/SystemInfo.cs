@@ -110,7 +110,7 @@ namespace Dragon
         /// Bounds the search in ReverseDLLAdapter2UI. AdapterCount writes nAdapterCount instead and
         /// never changes this one.
         /// </summary>
-        private int _nAdapterCount = 0;
+        private int nMappedAdapterCount = 0;
         private WifiStation wifiStationCtrl = null;
         private System.Timers.Timer SystemInfoTimer = new System.Timers.Timer();
         private delegate void SimpleDelegate();
@@ -166,7 +166,7 @@ namespace Dragon
 
         /// <summary>
         /// Calls the library on every read; the result is not cached and does not update
-        /// _nAdapterCount.
+        /// nMappedAdapterCount.
         /// </summary>
         public int AdapterCount
         {
@@ -414,7 +414,7 @@ namespace Dragon
             {
                 // Rebuilds the table only after a device change. It then resets the status so
                 // later ticks skip the rebuild until the library reports another change.
-                API_GetNetAdapterCount(ref _nAdapterCount);
+                API_GetNetAdapterCount(ref nMappedAdapterCount);
                 API_DllMapping2EnableAdapter(MAXADAPTER, AdapterBindingTable);
                 API_SetAdapterChangeStatus((int)eAdapterChangeEnum.Norn_Change);
             }
@@ -431,7 +431,7 @@ namespace Dragon
             ErrMsgFolder = System.IO.Directory.GetCurrentDirectory() + "\\ErrMsg";
             GetSysInfo();
             InitEnvTraffic();
-            API_GetNetAdapterCount(ref _nAdapterCount);
+            API_GetNetAdapterCount(ref nMappedAdapterCount);
             // Slots the library leaves unwritten keep UNDEFINED.
             for (int i = 0; i < MAXADAPTER; i++)
                 AdapterBindingTable[i] = UNDEFINED;
@@ -448,14 +448,14 @@ namespace Dragon
             listAllProcess.Reset2Default();
         }
         /// <summary>
-        /// Maps a library adapter number back to its table index. Only the first _nAdapterCount
-        /// slots are searched, and no more than the table's MAXADAPTER. With duplicates the last
-        /// index wins, and no match gives UNDEFINED.
+        /// Maps a library adapter number back to its table index. Only the first
+        /// nMappedAdapterCount slots are searched, and no more than the table's MAXADAPTER. With
+        /// duplicates the last index wins, and no match gives UNDEFINED.
         /// </summary>
         public int ReverseDLLAdapter2UI(int nAdapter)
         {
             int uiAdapter = UNDEFINED;
-            for (int i = 0; i < _nAdapterCount && i < MAXADAPTER; i++)
+            for (int i = 0; i < nMappedAdapterCount && i < MAXADAPTER; i++)
                 if (AdapterBindingTable[i] == nAdapter)
                     uiAdapter = i;
             return uiAdapter;
